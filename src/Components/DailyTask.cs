@@ -122,8 +122,16 @@ namespace KillMeWPF.Components
                     return;
                 }
 
-                // Load the file content
-                var dailyTask = (DailyTask) serializer.Deserialize(fileStream);
+                // Load the file content; the file is closed even when Deserialize throws.
+                DailyTask dailyTask;
+                try
+                {
+                    dailyTask = (DailyTask) serializer.Deserialize(fileStream);
+                }
+                finally
+                {
+                    fileStream.Close();
+                }
                 // IsTimerSliderValueChanged is not copied back, so it keeps its in-memory value
                 // across loads.
                 this.ActionTime = dailyTask.ActionTime;
@@ -131,7 +139,6 @@ namespace KillMeWPF.Components
                 this.ActionMode = dailyTask.ActionMode;
                 this.ApplicationModes = dailyTask.ApplicationModes;
                 this.AppointmentDate = dailyTask.AppointmentDate;
-                fileStream.Close();
             }
         }
 

@@ -37,9 +37,18 @@ namespace KillMeWPF.Components
                         rkApp.Close();
                     }
                 }
+                else if (rkApp != null)
+                {
+                    rkApp.Close();
+                }
             }
             else
             {
+                if (rkApp != null)
+                {
+                    rkApp.Close();
+                }
+
                 // Removal always opens the key writable, and DeleteValue with false does not throw
                 // when the value is absent.
                 rkApp = Registry.LocalMachine.OpenSubKey

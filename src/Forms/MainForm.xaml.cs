@@ -328,18 +328,22 @@ namespace KillMeWPF.Forms
         private void InitValuesFromXmlFile()
         {
             _dailyTask.LoadTask();
-            // The settings are restored only when a daily or appointment mode was active, and then
+            // The saved action is always shown, so the Mode box matches what is saved.
+            // Changing the selection saves the file again via cbMode_SelectionChanged.
+            cbMode.SelectedIndex = (int) _dailyTask.ActionMode;
+            // The time is restored only when a daily or appointment mode was active, and then
             // the countdown starts without pressing Start.
             if (_dailyTask.IsTaskActivated)
             {
                 lblTitle.Content =
                     _dailyTask.ActionTime.TimeOfDay.TotalSeconds;
-                // Changing the selection saves the file again via cbMode_SelectionChanged.
-                cbMode.SelectedIndex = (int) _dailyTask.ActionMode;
                 SliderTime.Value = _dailyTask.ActionTime.TimeOfDay.TotalSeconds;
+                // An unchanged slider raises no ValueChanged, so the countdown is computed here.
+                DoTimeCalculations();
                 _timer.Start();
-                _testModeChange.Start();
             }
+            // The options form's mode changes are polled in every mode.
+            _testModeChange.Start();
         }
 
         /// <summary>
