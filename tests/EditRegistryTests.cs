@@ -6,7 +6,7 @@ using Xunit;
 namespace KillMeWPF.Tests
 {
     /// <summary>
-    /// Job 4: the autostart entry that the daily and appointment modes add and Normal removes.
+    /// The autostart entry that the daily and appointment modes add and Normal removes.
     /// </summary>
     public class EditRegistryTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace KillMeWPF.Tests
 {
     /// <summary>
-    /// Job 7: the tray icon's image, which MainForm loads from the program's resources.
+    /// The tray icon's image, which MainForm loads from the program's resources.
     /// </summary>
     public class LogoTests
     {
