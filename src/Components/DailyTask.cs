@@ -40,7 +40,7 @@ namespace KillMeWPF.Components
         /// The application-mode: Normal, Daily, Appointment.
         /// </summary>
         [XmlElement("ApplicationMode")]
-        public OptionsForm.ApplicationModes ApplicationModes { get; set; }
+        public OptionsForm.ApplicationModes ApplicationMode { get; set; }
 
         /// <summary>
         /// The daily task bool, for the autostart.
@@ -137,7 +137,7 @@ namespace KillMeWPF.Components
                 this.ActionTime = dailyTask.ActionTime;
                 this.IsTaskActivated = dailyTask.IsTaskActivated;
                 this.ActionMode = dailyTask.ActionMode;
-                this.ApplicationModes = dailyTask.ApplicationModes;
+                this.ApplicationMode = dailyTask.ApplicationMode;
                 this.AppointmentDate = dailyTask.AppointmentDate;
             }
         }

@@ -285,7 +285,7 @@ namespace KillMeWPF.Forms
             pgrbTimer.Value = 0;
 
             // An appointment date in the past falls back to the daily calculation.
-            if (_dailyTask.ApplicationModes == OptionsForm.ApplicationModes.Appointment
+            if (_dailyTask.ApplicationMode == OptionsForm.ApplicationModes.Appointment
                 && _dailyTask.AppointmentDate >= DateTime.Now)
             {
                 // The date is cut to midnight so that the slider value adds the time of day.

@@ -58,7 +58,7 @@ namespace KillMeWPF.Forms
         private void rbtnNormalMode_Checked(object sender, RoutedEventArgs e)
         {
             if (_dailyTask == null) return;
-            _dailyTask.ApplicationModes = ApplicationModes.Normal;
+            _dailyTask.ApplicationMode = ApplicationModes.Normal;
             // Normal mode removes the startup entry and marks the task inactive, so nothing
             // resumes at the next start.
             DoTask(false);
@@ -69,7 +69,7 @@ namespace KillMeWPF.Forms
         /// </summary>
         private void rbtnDailyTaskMode_Checked(object sender, RoutedEventArgs e)
         {
-            _dailyTask.ApplicationModes = ApplicationModes.Daily;
+            _dailyTask.ApplicationMode = ApplicationModes.Daily;
             DoTask(true);
         }
 
@@ -78,7 +78,7 @@ namespace KillMeWPF.Forms
         /// </summary>
         private void rbtnAppointmentMode_Checked(object sender, RoutedEventArgs e)
         { 
-            _dailyTask.ApplicationModes = ApplicationModes.Appointment;
+            _dailyTask.ApplicationMode = ApplicationModes.Appointment;
             // A saved future date is kept, and otherwise the picker starts at now. Setting it
             // raises SelectedDateChanged, which saves the file.
             dtpAppointmentDate.SelectedDate = _dailyTask.AppointmentDate > DateTime.Now
@@ -144,7 +144,7 @@ namespace KillMeWPF.Forms
 
             // Setting IsChecked can raise the Checked handlers again, which save and call back
             // into this method. This stops once the selected button is already checked.
-            switch (_dailyTask.ApplicationModes)
+            switch (_dailyTask.ApplicationMode)
             {
                 case ApplicationModes.Normal:
                     rbtnNormalMode.IsChecked = true;
