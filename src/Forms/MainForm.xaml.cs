@@ -32,7 +32,7 @@ namespace KillMeWPF.Forms
         #region Fields
 
         /// <summary>
-        /// The countdown countdown timer.
+        /// The countdown timer.
         /// </summary>
         private DispatcherTimer _timer;
         
@@ -382,7 +382,7 @@ namespace KillMeWPF.Forms
             else
                 sec = Convert.ToString(intSec);
 
-            return Convert.ToString(hour + ":" + min + ":" + sec);
+            return hour + ":" + min + ":" + sec;
         }
 
         /// <summary>
@@ -412,8 +412,7 @@ namespace KillMeWPF.Forms
         private void CreateNotifyIcon()
         {
             _notifyIcon = new NotifyIcon();
-            Assembly thisExe = Assembly.GetExecutingAssembly();
-            var file = thisExe.GetManifestResourceStream("KillMeWPF.Logo.ico");
+            var file = Assembly.GetExecutingAssembly().GetManifestResourceStream("KillMeWPF.Logo.ico");
             if (file != null)
                 _notifyIcon.Icon = new System.Drawing.Icon(file);
 
