@@ -335,8 +335,6 @@ namespace KillMeWPF.Forms
             // the countdown starts without pressing Start.
             if (_dailyTask.IsTaskActivated)
             {
-                lblTitle.Content =
-                    _dailyTask.ActionTime.TimeOfDay.TotalSeconds;
                 SliderTime.Value = _dailyTask.ActionTime.TimeOfDay.TotalSeconds;
                 // An unchanged slider raises no ValueChanged, so the countdown is computed here.
                 DoTimeCalculations();
